@@ -116,14 +116,12 @@ namespace Nolics.ORMapper.Base
 
     public abstract class ObKey
     {
-        private readonly bool isNull;
-
         protected ObKey(OdbDataProvider provider) { Provider = provider; }
-        protected ObKey(ObKey key) { Provider = key.Provider; isNull = key.isNull; }
-        protected ObKey(OdbDataProvider provider, DBNull value) { Provider = provider; isNull = true; }
+        protected ObKey(ObKey key) { Provider = key.Provider; IsNull = key.IsNull; }
+        protected ObKey(OdbDataProvider provider, DBNull value) { Provider = provider; IsNull = true; }
 
         public OdbDataProvider Provider { get; }
-        public bool IsNull { get { return isNull; } }
+        public bool IsNull { get; }
 
         protected abstract bool KeysEqual(ObKey key);
         protected abstract int KeysHash();
@@ -134,10 +132,10 @@ namespace Nolics.ORMapper.Base
         public override bool Equals(object obj)
         {
             ObKey key = obj as ObKey;
-            return key != null && key.GetType() == GetType() && !isNull && !key.isNull && KeysEqual(key);
+            return key != null && key.GetType() == GetType() && !IsNull && !key.IsNull && KeysEqual(key);
         }
 
-        public override int GetHashCode() { return isNull ? 0 : KeysHash(); }
+        public override int GetHashCode() { return IsNull ? 0 : KeysHash(); }
     }
 
     public class LengthException : Exception
