@@ -679,7 +679,6 @@ public ICacheSettings CacheSettings
 		serInfo.SetValue("LastModifiedDateEnabled", this, BooleanValueAttribute.SaveAsBool(this._fld__LastModifiedDateEnabled),BooleanValueAttribute.SaveAsBool(this._org__LastModifiedDateEnabled), typeof(bool));
 		serInfo.SetValue("ContentExpirationEnabled", this, BooleanValueAttribute.SaveAsBool(this._fld__ContentExpirationEnabled),BooleanValueAttribute.SaveAsBool(this._org__ContentExpirationEnabled), typeof(bool));
 		serInfo.SetValue("ExpirationOption", this, (int)this._fld__ExpirationOption,(int)this._org__ExpirationOption, typeof(int));
-		serInfo.SetValue("ExpirationOption", this, this._fld__ExpirationOption,this._org__ExpirationOption, typeof(int));
 		serInfo.SetValue("ExpirationValue", this, this._fld__ExpirationValue,this._org__ExpirationValue, typeof(string));
 		serInfo.SetValue("DateCreated", this, UtcDateTimeValueAttribute.ValueToDS(this._fld__DateCreated),UtcDateTimeValueAttribute.ValueToDS(this._org__DateCreated), typeof(DateTime));
 		serInfo.SetValue("DateModified", this, UtcDateTimeValueAttribute.ValueToDS(this._fld__DateModified),UtcDateTimeValueAttribute.ValueToDS(this._org__DateModified), typeof(DateTime));
