@@ -17,9 +17,11 @@ namespace Telerik.Libraries.Data
     {
         /// <summary>
         /// Set by CreateViddlerVideo during OnExecuting and read back in OnExecuted, so the two
-        /// calls must happen on the same provider instance for one create.
+        /// calls must happen on the same thread for one create. It is kept per thread, so that
+        /// creates running at once on the shared provider don't take each other's details.
         /// </summary>
-        string contentXml = string.Empty;
+        [ThreadStatic]
+        static string contentXml;
         private const string defaultPlayerTag = @"<object  id=""viddler-#ID#"" classid=""clsid:D27CDB6E-AE6D-11cf-96B8-444553540000"" width=""#WIDTH#"" height=""#HEIGHT#"" >
                 <param value=""#URL#"" name=""movie"" />
                 <param value=""always"" name=""allowScriptAccess""/>
