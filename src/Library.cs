@@ -782,7 +782,6 @@ public ICacheSettings CacheSettings
 		if (this.Owner != null && this.Owner.Length > 256) {
 			throw new LengthException("Owner", 256);
 		}
-		string expirationValue = this.ExpirationValue;
 	}
 
 	/// <summary>
