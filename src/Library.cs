@@ -79,14 +79,14 @@ public IList GetItems()
 	{
 		string providerName = ((IOdbView)this).Provider.Name;
 		ContentProviderBase cp = ContentManager.Providers[providerName];
-		int startFrompage = 0;
+		int startFromPage = 0;
 		int numberOfPages = 0;
 		string contentProviderKey = "";
 		string metaSearchValue = string.Empty;
 		ContentStatus? status = null;
 
 		// The paging values are passed as zero, and this library's ID is the only library filter.
-		return cp.GetContent(startFrompage, numberOfPages, contentProviderKey, metaSearchValue, status, new Guid[] { this.ID }, null);
+		return cp.GetContent(startFromPage, numberOfPages, contentProviderKey, metaSearchValue, status, new Guid[] { this.ID }, null);
 	}
 	// The empty list lets callers such as Size and DeleteObject iterate without checking for null.
 	return new List<IContent>(0);
