@@ -120,7 +120,7 @@ public long Size {
 		foreach (IContent content in this.GetItems())
 		{
 			o = content.GetMetaData("Size");
-			if (o != null && o is System.Int64)
+			if (o is long)
 			{
 				sum = sum + (long)o;
 			}

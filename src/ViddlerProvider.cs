@@ -101,7 +101,7 @@ namespace Telerik.Libraries.Data
                                 if (saveContent.Content is byte[])
                                 {
                                     saveContent.Content = contentXml;
-                                    lm.SaveContent(saveContent, Telerik.Cms.Engine.ContentStatus.Staged);
+                                    lm.SaveContent(saveContent, ContentStatus.Staged);
                                 }
                                 else
                                 {
